@@ -113,9 +113,9 @@ public class GameController : MonoBehaviour
 	{
 		for (int i = 0; i < 4; i++)
 		{
-			// Random.Range with ints excludes the upper bound, so the last checkpoint in the list
-			// is never chosen.
-			Vector3 pos = checkpoints[Random.Range(0, checkpoints.Count() - 1)].transform.position;
+			// Random.Range with ints excludes the upper bound, so any checkpoint in the list can be
+			// chosen.
+			Vector3 pos = checkpoints[Random.Range(0, checkpoints.Count())].transform.position;
 			Vector3 newPos = new Vector3(pos.x, 0.3f, pos.z);
 			Instantiate(itemPrefab, newPos + new Vector3(Random.Range(-0.5f, 0.5f), 0, Random.Range(-0.5f, 0.5f)), Quaternion.identity);
 		}
@@ -173,9 +173,8 @@ public class GameController : MonoBehaviour
 
 		foreach (GameObject c in GameObject.FindGameObjectsWithTag("Checkpoint"))
 			checkpoints.Add(c.GetComponent<Checkpoint>());
-		// OrderBy returns a new sequence that is not stored, so the checkpoints list keeps the
-		// order the tag search returned.
-		checkpoints.OrderBy(x => x.id);
+		// Sorted by id, the order in which racers pass them, since the tag search returns any order.
+		checkpoints = checkpoints.OrderBy(x => x.id).ToList();
 		GameObject startsPlace = GameObject.FindWithTag("StartPoints");
 		foreach(Transform s in startsPlace.transform)
 		{
