@@ -12,7 +12,6 @@ namespace Holoville.HOTween
 	public class TweenParms
 	{
 		internal List<(string name, object end)> props = new List<(string name, object end)>();
-		internal EaseType easeType;
 
 		public TweenParms Prop(string propName, object endVal)
 		{
@@ -20,11 +19,10 @@ namespace Holoville.HOTween
 			return this;
 		}
 
-		public TweenParms Ease(EaseType easeType)
-		{
-			this.easeType = easeType;
-			return this;
-		}
+		/// <summary>
+		/// Linear is the only ease here, so every tween is linear.
+		/// </summary>
+		public TweenParms Ease(EaseType easeType) { return this; }
 	}
 
 	public static class HOTween

@@ -64,6 +64,7 @@ public class RaceTests
 		Play.FreeplayRace();
 		string seen = Play.Until("8. Memeslayer", 15);
 		Assert.Contains("Lap 1/7 | Pos 8/8 | YOU DIED", seen);
+		Assert.Contains("| Results | 1. Jared\n", seen);
 		Assert.Contains("camera field of view 25", Example.Show());
 		Assert.Contains("| Results | 1. Jared | 2. Grant | 3. Matthew | ^04. Warren | ^05. Mark | ^06. Cyrus | ^07. Curtis | ^08. Memeslayer\n", Example.Show());
 		Assert.Contains("== Menu ==", Play.Run("wait 0.2", "Space"));
