@@ -17,7 +17,6 @@ namespace UnityEngine
 		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
 		public float sqrMagnitude { get { return x * x + y * y + z * z; } }
 		public float magnitude { get { return Mathf.Sqrt(sqrMagnitude); } }
-		public Vector3 normalized { get { return magnitude == 0 ? zero : this / magnitude; } }
 
 		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
 
