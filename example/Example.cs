@@ -2,6 +2,7 @@
 // in code in place of Unity scenes and prefabs; art and sound are names only. Commands come from
 // standard input, one a line, and the screen is printed after each.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -109,9 +110,9 @@ public static class Example
 
 	public static string Show()
 	{
-		var active = Engine.objects.Where(o => o.activeSelf);
-		var meshes = active.Select(o => o.GetComponent<tk2dTextMesh>()).Where(m => m != null && m.text != string.Empty && m.color.a > 0);
-		var sprites = active.Select(o => o.GetComponent<tk2dSprite>()).Where(s => s != null && s.color.a > 0);
+		IEnumerable<GameObject> active = Engine.objects.Where(o => o.activeSelf);
+		IEnumerable<tk2dTextMesh> meshes = active.Select(o => o.GetComponent<tk2dTextMesh>()).Where(m => m != null && m.text != string.Empty && m.color.a > 0);
+		IEnumerable<tk2dSprite> sprites = active.Select(o => o.GetComponent<tk2dSprite>()).Where(s => s != null && s.color.a > 0);
 		GameObject music = GameObject.FindWithTag("MusicManager"), camera = GameObject.FindWithTag("MainCamera");
 		AudioSource source = music == null ? null : music.GetComponent<AudioSource>();
 		return "== " + Application.loadedLevelName + " ==\ntext: " + string.Join(" | ", meshes.Select(m => m.text + (m.color.r < 1 ? " (grey)" : string.Empty)))
