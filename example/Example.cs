@@ -84,7 +84,7 @@ public static class Example
 			Engine.ConnectPlayer();
 			break;
 		case "disconnect":
-			Engine.DisconnectPlayer();
+			Engine.DisconnectPlayer(rest);
 			break;
 		default:
 			Input.keysDown.Add(Enum.Parse<KeyCode>(words[0]));

@@ -51,6 +51,7 @@ public class GameController : MonoBehaviour
 		resultsDone = false;
 		humanPlayer = null;
 		timer = 0;
+		counter = 0;
 		foreach(PlayerController p in players)
 		{ 
 			Destroy(p.gameObject);
@@ -88,10 +89,10 @@ public class GameController : MonoBehaviour
 		
 		if(Application.platform != RuntimePlatform.WindowsEditor)
 		{
-			// The saved screenMode is used as an index into Screen.resolutions; without both keys
-			// the first listed resolution is used in windowed mode.
+			// The saved screenMode, clamped to this display's modes, indexes Screen.resolutions;
+			// without both keys the first listed resolution is used in windowed mode.
 			if (PlayerPrefs.HasKey("screenMode") && PlayerPrefs.HasKey("fullscreen"))
-				Screen.SetResolution(Screen.resolutions[PlayerPrefs.GetInt("screenMode")].width, Screen.resolutions[PlayerPrefs.GetInt("screenMode")].height, PlayerPrefs.GetString("fullscreen") == "true");
+				Screen.SetResolution(Screen.resolutions[Mathf.Clamp(PlayerPrefs.GetInt("screenMode"), 0, Screen.resolutions.Length - 1)].width, Screen.resolutions[Mathf.Clamp(PlayerPrefs.GetInt("screenMode"), 0, Screen.resolutions.Length - 1)].height, PlayerPrefs.GetString("fullscreen") == "true");
 			else
 				Screen.SetResolution(Screen.resolutions[0].width, Screen.resolutions[0].height, false);
 		}
@@ -270,6 +271,8 @@ public class GameController : MonoBehaviour
 	private void Win()
 	{
 		state = GameState.STAT;
+		// places is filled worst-first, so the racers still racing go in from the last position up.
+		players = players.OrderByDescending(x => x.GetCarPosition(players.ToArray())).ToList();
 		foreach(PlayerController p in players)
 		{
 			if (!p.isPlayer)
@@ -317,6 +320,7 @@ public class GameController : MonoBehaviour
 		Debug.Log(players.Count);
 		// The human goes in first, so after the later reversal the human is listed last on a loss.
 		places.Add(playerName);
+		players = players.OrderByDescending(x => x.GetCarPosition(players.ToArray())).ToList();
 		for(int i = 0; i < players.Count; i++)
 		{
 			if (!players[i].isPlayer)

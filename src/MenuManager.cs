@@ -72,7 +72,7 @@ public class MenuManager : MonoBehaviour
 		// Saved settings are restored before the first Update, so the options screen opens on the
 		// stored resolution index and fullscreen flag.
 		if (PlayerPrefs.HasKey("screenMode"))
-			currentResolution = PlayerPrefs.GetInt("screenMode");
+			currentResolution = Mathf.Clamp(PlayerPrefs.GetInt("screenMode"), 0, Screen.resolutions.Length - 1);
 		if (PlayerPrefs.HasKey("fullscreen"))
 			fullscreen = (PlayerPrefs.GetString("fullscreen") == "true");
 		// Needs an object tagged MusicManager in the scene, otherwise GetComponent is called on
@@ -143,8 +143,8 @@ public class MenuManager : MonoBehaviour
 			// 75.
 			optionMeshes[0].text = "Music Volume: " + (int)(GameController.musicVolume * 100);
 			optionMeshes[1].text = "Effect Volume: " + (int)(GameController.effectsVolume * 100);
-			// currentResolution indexes Screen.resolutions, so a saved index from a display with
-			// more modes has to be in range here.
+			// currentResolution indexes Screen.resolutions; a saved index from a display with more
+			// modes is clamped to this display's modes when it is loaded.
 			optionMeshes[2].text = "Resolution: " + Screen.resolutions[currentResolution].width + "x" + Screen.resolutions[currentResolution].height;
 			optionMeshes[4].text = "Fullscreen: " + (fullscreen ? "yes" : "no");
 			optionMeshes[3].text = "Apply";

@@ -13,6 +13,7 @@ public class NetworkManager : MonoBehaviour
 	public GameObject playerPrefab;
 	private HostData[] hostList;
 	public static int playerCount = 0;
+	private int spawnCount = 0;
 
 	[RPC] void SendPlayerCount(int playerCount)
 	{
@@ -90,13 +91,14 @@ public class NetworkManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only the server receives this. The count is raised before it is sent, so the new client
-	/// spawns at x = playerCount.
+	/// Only the server receives this. The new client is sent a spawn slot that no player has had,
+	/// so it spawns at x = that slot even after others have left.
 	/// </summary>
 	private void OnPlayerConnected(NetworkPlayer player)
 	{
 		playerCount++;
-		networkView.RPC("SendPlayerCount", player, playerCount);
+		spawnCount++;
+		networkView.RPC("SendPlayerCount", player, spawnCount);
 	}
 
 	private void OnPlayerDisconnected(NetworkPlayer player)

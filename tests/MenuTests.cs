@@ -18,6 +18,10 @@ public class MenuTests
 
 		Play.Boot();
 		Assert.Contains("screen: 800x600 windowed", Example.Show());
+
+		Play.Boot("Start", "screenMode=5", "fullscreen=true");
+		Assert.Contains("screen: 1920x1080 fullscreen", Example.Show());
+		Assert.Contains("> Resolution: 1920x1080 <", Play.Run("wait 0.2", "S", "S", "Space"));
 	}
 
 	[Fact]

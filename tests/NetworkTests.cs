@@ -21,10 +21,13 @@ public class NetworkTests
 		Play.Run("disconnect");
 		Assert.Equal(1, NetworkManager.playerCount);
 		Assert.Contains("Clean up after player 2", log.ToString());
+		Play.Run("connect", "disconnect 1", "connect");
+		Assert.Contains("RPC SendPlayerCount(4) to player 4", log.ToString());
 
 		Play.Boot("Network");
+		NetworkManager.playerCount = 0;
 		Assert.Contains("[Refresh Hosts] [Alice]", Play.Run("host Alice", "click Refresh Hosts"));
-		Assert.Contains("gui: \nsprites: player (1.0, 0.2, 0.0)\n", Play.Run("click Alice"));
+		Assert.Contains("gui: \nsprites: player (0.0, 0.2, 0.0)\n", Play.Run("click Alice"));
 		Assert.True(Network.isClient);
 	}
 }

@@ -64,9 +64,9 @@ public class RaceTests
 		Play.FreeplayRace();
 		string seen = Play.Until("8. Memeslayer", 15);
 		Assert.Contains("Lap 1/7 | Pos 8/8 | YOU DIED", seen);
-		Assert.Contains("| Results | 1. Jared\n", seen);
+		Assert.Contains("| Results | 1. Curtis\n", seen);
 		Assert.Contains("camera field of view 25", Example.Show());
-		Assert.Contains("| Results | 1. Jared | 2. Grant | 3. Matthew | ^04. Warren | ^05. Mark | ^06. Cyrus | ^07. Curtis | ^08. Memeslayer\n", Example.Show());
+		Assert.Contains("| Results | 1. Curtis | 2. Cyrus | 3. Mark | ^04. Warren | ^05. Matthew | ^06. Grant | ^07. Jared | ^08. Memeslayer\n", Example.Show());
 		Assert.Contains("== Menu ==", Play.Run("wait 0.2", "Space"));
 	}
 
@@ -78,7 +78,7 @@ public class RaceTests
 		Assert.Contains("Lap 2/7 | Pos 1/7 | JARED WAS ELIMINATED", seen);
 		Assert.Contains("GRANT WAS ELIMINATED", seen);
 		Assert.Contains("YOU'RE WINNER", seen);
-		Assert.Contains("| Results | 1. Memeslayer | 2. ", Example.Show());
+		Assert.Contains("| Results | 1. Memeslayer | 2. Curtis | 3. Cyrus | ^04. Mark |", Example.Show());
 		Assert.Contains("^08. Jared\n", Example.Show());
 	}
 
@@ -92,12 +92,12 @@ public class RaceTests
 		{
 			Assert.Equal(track, Application.loadedLevelName);
 			Play.Until("^08.", 20);
-			Assert.Contains("| Results | " + (track == "Ice A" ? "112pts. Jared (+28pts.) - Winner! |" : "") , Example.Show());
+			Assert.Contains("| Results | " + (track == "Ice A" ? "112pts. Curtis (+28pts.) - Winner! |" : "") , Example.Show());
 			Assert.Contains("^00pts. Memeslayer (+0pts.)\n", Example.Show());
 			Play.Run("Space");
 		}
 		Assert.Equal("Menu", Application.loadedLevelName);
-		Assert.Equal(112, GameController.career.players["Jared"]);
+		Assert.Equal(112, GameController.career.players["Curtis"]);
 	}
 
 	[Fact]

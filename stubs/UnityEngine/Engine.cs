@@ -108,13 +108,13 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// The remote player that connected last leaves this server.
+		/// The remote player with that number, or else the one that connected last, leaves this server.
 		/// </summary>
-		public static void DisconnectPlayer()
+		public static void DisconnectPlayer(string number)
 		{
-			if (remotePlayers.Count == 0)
+			if (!remotePlayers.Any(p => number == string.Empty || p.ToString() == number))
 				return;
-			NetworkPlayer player = remotePlayers.Last();
+			NetworkPlayer player = remotePlayers.Last(p => number == string.Empty || p.ToString() == number);
 			remotePlayers.Remove(player);
 			Broadcast("OnPlayerDisconnected", player);
 		}

@@ -76,10 +76,10 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// RPC calls the named method on this object's behaviours, here in this process.
+	/// An RPC to a remote player runs on its machine, which the host plays, so it is printed here.
 	/// </summary>
 	public class NetworkView : Behaviour
 	{
-		public void RPC(string name, NetworkPlayer target, params object[] args) { Engine.Send(gameObject, name, args); }
+		public void RPC(string name, NetworkPlayer target, params object[] args) { Console.WriteLine("RPC " + name + "(" + string.Join(", ", args) + ") to player " + target); }
 	}
 }
