@@ -112,10 +112,11 @@ namespace UnityEngine
 		/// </summary>
 		public static void DisconnectPlayer(string number)
 		{
-			if (!remotePlayers.Any(p => number == string.Empty || p.ToString() == number))
+			int index = remotePlayers.FindLastIndex(p => number == string.Empty || p.ToString() == number);
+			if (index < 0)
 				return;
-			NetworkPlayer player = remotePlayers.Last(p => number == string.Empty || p.ToString() == number);
-			remotePlayers.Remove(player);
+			NetworkPlayer player = remotePlayers[index];
+			remotePlayers.RemoveAt(index);
 			Broadcast("OnPlayerDisconnected", player);
 		}
 
